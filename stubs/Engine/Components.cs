@@ -143,11 +143,25 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Plays no sound; keeps whether it plays and how far it has got. Play after Pause goes on
-    /// from where it was paused.
+    /// A sound's length, with no samples.
+    /// </summary>
+    public class AudioClip : Object
+    {
+        public float length { get; private set; }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+        }
+    }
+
+    /// <summary>
+    /// Plays no sound; keeps whether it plays and how far it has got. A source that does not
+    /// loop stops at the end of its clip. Play after Pause goes on from where it was paused.
     /// </summary>
     public class AudioSource : Behaviour
     {
+        public AudioClip clip;
         public bool loop;
         public float pitch = 1f;
         private bool playing;
@@ -184,6 +198,10 @@ namespace UnityEngine
             if (isPlaying)
             {
                 time += Time.unscaledDeltaTime * pitch;
+                if (!loop && clip != null && time >= clip.length)
+                {
+                    Stop();
+                }
             }
         }
     }

@@ -251,7 +251,8 @@ namespace UnityEngine
             {
                 d += 360.0;
             }
-            return (float)d;
+            // No negative zero
+            return (float)d + 0f;
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
