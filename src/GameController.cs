@@ -119,6 +119,8 @@ namespace H.Games.SlingDrift
 				
 				perfectTurnsNeededForCombo = config.perfectTurnsNeededForCombo;
 				perfectComboScoreMultiplier = config.perfectComboScoreMultiplier;
+				tutorialTimeScale = config.tutorialTimeScale;
+				drivingAdviceEnabled = config.drivingAdviceEnabled;
 
 				if (config.drivingAdviceTexts != null)
 				{

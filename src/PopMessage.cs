@@ -90,7 +90,7 @@ namespace H.Games.SlingDrift
 				Vector3 scaleVector = new Vector3 (newScale, newScale, newScale);
 				textMessage.transform.localScale = scaleVector;
 
-				messageTimer += Time.deltaTime * messageInSpeed;
+				messageTimer += Time.deltaTime * messageOutSpeed;
 				if (messageTimer >= 1.0f) {
                     messageTimer = 0.0f;
                     textMessage.alpha = 0.0f;

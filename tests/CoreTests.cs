@@ -118,6 +118,23 @@ namespace Tests
         }
 
         [Fact]
+        public void PopMessageFadesOutAtItsOwnSpeed()
+        {
+            TextMeshProUGUI text = Make<TextMeshProUGUI>("text");
+            PopMessage message = text.gameObject.AddComponent<PopMessage>();
+            message.messageOutSpeed = 1f;
+            Frames(1);
+
+            message.Show("slow");
+            Frames(85);
+            Assert.True(message.IsVisible() && text.alpha < 1f);
+            Frames(40);
+            Assert.True(message.IsVisible());
+            Frames(25);
+            Assert.False(message.IsVisible());
+        }
+
+        [Fact]
         public void AudioManagerRestartsOnlyOneShotsAndPausesWhatPlays()
         {
             AudioManager audio = null;

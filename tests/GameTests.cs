@@ -274,6 +274,42 @@ namespace Tests
         }
 
         [Fact]
+        public void TheConfigSetsTheTutorialTimeScaleAndTheDrivingAdvice()
+        {
+            Play play = new Play();
+            SlingDriftCustomConfig config = ScriptableObject.CreateInstance<SlingDriftCustomConfig>();
+            config.tutorialTimeScale = 0.5f;
+            config.drivingAdviceEnabled = false;
+            HApi.Utils.RegisterConfig(config);
+            play.Start();
+            play.Until(() => play.Scene.ui.IsTutorialActive());
+            Assert.Equal(0.5f, Time.timeScale);
+
+            play.Do("press", "wait 1", "release");
+            play.Car.transform.position = Object.FindObjectsOfType<H.Games.SlingDrift.Roads.RoadFinish>()[0].transform.position;
+            play.Do("wait 5");
+            Assert.Contains("Message Stage 2!\n", Output(play));
+        }
+
+        [Fact]
+        public void SegmentsColorTintsTheRoadAndKeepsThePivotsWhiteOrGrey()
+        {
+            Play play = new Play();
+            play.Start();
+            PivotPointController lit = null;
+            play.Until(() => (lit = play.NextPivot()) != null);
+            Color red = new Color(1, 0, 0);
+            play.Scene.track.SetSegmentsColor(red);
+
+            // The finish segment keeps its colour.
+            SpriteRenderer[] sprites = Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.GetComponentInParent<H.Games.SlingDrift.Roads.RoadSegment>() is H.Games.SlingDrift.Roads.RoadSegment segment && segment.GetComponentInChildren<H.Games.SlingDrift.Roads.RoadFinish>() == null).ToArray();
+            Assert.Contains(sprites, s => s.name == "Road" && s.color.Equals(red));
+            Assert.All(sprites.Where(s => s.GetComponent<PivotPointController>() == null), s => Assert.Equal(red, s.color));
+            Assert.All(sprites.Select(s => s.GetComponent<PivotPointController>()).Where(p => p != null),
+                p => Assert.Equal(p == lit ? Color.white : Color.gray, p.GetComponent<SpriteRenderer>().color));
+        }
+
+        [Fact]
         public void TheTweensSceneMovesItsCubesAndTarget()
         {
             Play play = new Play(kind: "tweens");

@@ -151,6 +151,10 @@ namespace H.Games.SlingDrift.Roads
 				GetSprites ();
 			}
 
+			for (int i = 0; i < sprites.Length; i++) {
+				sprites[i].color = newColor;
+			}
+
             // Expects the pivots to be cached already by InitIfNeeded through Start, Reset or
             // SetPivotActive.
             for (int i = 0; i < pivots.Length; i++)
