@@ -86,7 +86,7 @@ namespace Example
             }
             else
             {
-                output.WriteLine(HELP);
+                output.WriteLine(scene.game != null ? HELP : "commands: wait N");
             }
         }
 

@@ -93,7 +93,6 @@ namespace Tests
 
         public static Vector2 Heading(RoadSegment segment)
         {
-            Vector3 v = segment.GetEndTransform().position - segment.GetBeginTransform().position;
             return TrackBuilder.GetRotatedDirection(segment) switch
             {
                 RoadSegment.Direction.Up => new Vector2(0, 1),
