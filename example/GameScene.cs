@@ -26,7 +26,7 @@ namespace Example
         public AudioManager audio;
         public GameUiController ui;
         public TrackBuilder track;
-        public CountdownController countdown;
+        public StartCountdown startCountdown;
         public Transform cubeA;
         public Transform cubeB;
         public Transform sequenceTarget;
@@ -172,9 +172,9 @@ namespace Example
             ui.particlesFlash = new[] { Node("Flash", uiObject.transform).AddComponent<ParticleSystem>() };
             ui.imageTutorial = Node("Tutorial", uiObject.transform).AddComponent<Image>();
             ui.imageTutorial.gameObject.SetActive(false);
-            countdown = uiObject.AddComponent<CountdownController>();
+            uiObject.AddComponent<CountdownController>();
             GameObject countdownImages = Node("Countdown", uiObject.transform);
-            StartCountdown images = countdownImages.AddComponent<StartCountdown>();
+            StartCountdown images = startCountdown = countdownImages.AddComponent<StartCountdown>();
             images.countdownImages = new GameObject[3];
             for (int i = 0; i < 3; i++)
             {

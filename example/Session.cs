@@ -114,7 +114,7 @@ namespace Example
                 }
                 shown[text] = now;
             }
-            foreach (GameObject image in Reg.FindObjectOfTypeAll<StartCountdown>().countdownImages)
+            foreach (GameObject image in scene.startCountdown.countdownImages)
             {
                 string now = image.activeSelf ? image.name : null;
                 shown.TryGetValue(image, out string before);
