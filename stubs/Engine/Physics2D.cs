@@ -88,13 +88,13 @@ namespace UnityEngine
         /// </summary>
         internal static void Step(float dt)
         {
-            List<BoxCollider2D> colliders = new List<BoxCollider2D>();
+            List<(BoxCollider2D box, Rigidbody2D body)> colliders = new List<(BoxCollider2D, Rigidbody2D)>();
             List<Rigidbody2D> bodies = new List<Rigidbody2D>();
             foreach (Component c in Engine.Registered())
             {
                 if (c is BoxCollider2D box && Engine.IsLive(box))
                 {
-                    colliders.Add(box);
+                    colliders.Add((box, box.GetComponentInParent<Rigidbody2D>()));
                 }
                 else if (c is Rigidbody2D body && !body.isKinematic && Engine.IsLive(body))
                 {
@@ -120,8 +120,8 @@ namespace UnityEngine
                 }
                 body.transform.position = new Vector3(moved.x, moved.y, start.z);
 
-                List<BoxCollider2D> own = colliders.FindAll(c => c.GetComponentInParent<Rigidbody2D>() == body);
-                List<BoxCollider2D> others = colliders.FindAll(c => c.GetComponentInParent<Rigidbody2D>() != body);
+                List<BoxCollider2D> own = colliders.FindAll(c => c.body == body).ConvertAll(c => c.box);
+                List<BoxCollider2D> others = colliders.FindAll(c => c.body != body).ConvertAll(c => c.box);
                 bool blocked = false;
                 foreach (BoxCollider2D a in own)
                 {
