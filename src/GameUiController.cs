@@ -109,6 +109,8 @@ namespace H.Games.SlingDrift
             {
 				if(!particles[a].isPlaying || force)
                 {
+					// Play on a running system just goes on, so it is stopped first to restart.
+					particles[a].Stop();
 					particles[a].Play();
 				}
 			}

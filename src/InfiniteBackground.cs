@@ -32,13 +32,10 @@ namespace H.Games.SlingDrift
 					float coord_x = spriteSize * (float)x - (size / 2f) * spriteSize;
 					float coord_y = spriteSize * (float)y - (size / 2f) * spriteSize;
 					 
-					// Odd sizes need a half-tile shift so the middle tile is centred. With size 3
-					// and tile width 2, the offsets are -2, 0 and 2.
-					if (size % 2 != 0)
-					{
-						coord_x += spriteSize / 2f;
-						coord_y += spriteSize / 2f;
-					}
+					// A tile is placed by its centre, so every size needs a half-tile shift to centre
+					// the grid. With tile width 2, size 3 gives -2, 0 and 2, and size 2 gives -1 and 1.
+					coord_x += spriteSize / 2f;
+					coord_y += spriteSize / 2f;
 					
 					myBgObject.transform.SetParent(this.transform);
 					myBgObject.transform.localScale = new Vector3(this.scale, this.scale, 1);

@@ -156,6 +156,7 @@ namespace H.Games.SlingDrift
                         ObjectPool.ReturnObject(generatedSegments[i].gameObject);
                     }
                 }
+                generatedSegments.Clear();
             }
         }
 
@@ -224,14 +225,14 @@ namespace H.Games.SlingDrift
                 }
                 else
                     // allow loop segments at exact distance
-                    if (segmentsFromLastLoopCount >= minLoopSegmentsDistance && Random.Range(0, 100) <= loopSegmentChance)
+                    if (segmentsFromLastLoopCount >= minLoopSegmentsDistance && Random.Range(0, 100) < loopSegmentChance)
                 {
                     currentSegment = CreateLoopSegment();
                     loopSegment = true;
                 }
                 else
                         // straight segments are more likely
-                        if (Random.Range(0, 100) <= straightSegmentChance || previousSegment.forceStraightSegmentAfter)
+                        if (Random.Range(0, 100) < straightSegmentChance || previousSegment.forceStraightSegmentAfter)
                 {
                     currentSegment = CreateStraightSegment();
                 }
@@ -434,9 +435,10 @@ namespace H.Games.SlingDrift
         /// <param name="segment">Segment</param>
         public static RoadSegment.Direction GetRotatedDirection(RoadSegment segment)
         {
-            // eulerAngles.z lies in [0, 360), so dividing by 90 gives the number of quarter turns.
-            // For example, Left (1) at 270 gives (1+3)%4 = Up.
-            int angle = ((int)Mathf.Abs(segment.transform.rotation.eulerAngles.z)) / 90;
+            // eulerAngles.z lies in [0, 360), so dividing by 90 and rounding gives the number of
+            // quarter turns, even when the angle reads a little under a whole one. For example,
+            // Left (1) at 270 gives (1+3)%4 = Up.
+            int angle = Mathf.RoundToInt(Mathf.Abs(segment.transform.rotation.eulerAngles.z) / 90);
             int dir = (int)segment.direction;
             dir = (dir + angle) % 4;
             return (RoadSegment.Direction)dir;

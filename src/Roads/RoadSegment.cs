@@ -60,7 +60,7 @@ namespace H.Games.SlingDrift.Roads
             if (coins != null)
             {
                 // Coins are rolled again every time the segment comes out of the pool.
-                if (Random.Range(0, 100) <= coinsChance)
+                if (Random.Range(0, 100) < coinsChance)
                     coins.SetActive(true);
                 else
                     coins.SetActive(false);

@@ -318,6 +318,7 @@ namespace UnityEngine
         public static float Max(float a, float b) => a > b ? a : b;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+        public static int RoundToInt(float f) => (int)System.Math.Round(f);
 
         public static float MoveTowards(float current, float target, float maxDelta)
         {
