@@ -17,8 +17,8 @@ namespace H.Games.SlingDrift.Roads
         public bool isCheckpoint;
 
         /// <summary>
-        /// Random.Range(0, 100) returns 0 to 99 and the test is &lt;=, so a value of 30 activates
-        /// coins 31% of the time.
+        /// Random.Range(0, 100) returns 0 to 99 and the test is &lt;, so a value of 30 activates
+        /// coins 30% of the time.
         /// </summary>
         public int coinsChance = 0;
 
