@@ -20,7 +20,7 @@ namespace H.Games.SlingDrift
 		/// </summary>
 		void OnTriggerEnter2D(Collider2D col)
         {
-            if (col.tag == "Car")
+            if (col.tag == Reg.TAG_CAR)
             {
 				GameController.GetInstance().AddCoin(1);
 				GameController.GetInstance().PlayFlashEffect(transform);

@@ -31,7 +31,7 @@ namespace H.Games.SlingDrift
 		/// </summary>
 		private void OnTriggerEnter2D(Collider2D col)
 		{
-			if (col.tag == "Car")
+			if (col.tag == Reg.TAG_CAR)
 			{
 				scored = true;
 			}

@@ -23,7 +23,7 @@ namespace H.Games.SlingDrift.Misc
 
 		void OnTriggerEnter2D(Collider2D col)
         {
-            if (col.tag == "Car")
+            if (col.tag == Reg.TAG_CAR)
             {
 				sprite.sortingLayerName = layerName;
 			}
@@ -31,7 +31,7 @@ namespace H.Games.SlingDrift.Misc
 
 		void OnTriggerExit2D(Collider2D col)
 		{
-			if (changeBackOnExit && col.tag == "Car")
+			if (changeBackOnExit && col.tag == Reg.TAG_CAR)
 			{
 				Reset();
 			}

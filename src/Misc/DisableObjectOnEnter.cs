@@ -12,7 +12,7 @@ namespace H.Games.SlingDrift.Misc
         
         void OnTriggerEnter2D(Collider2D col)
         {
-            if (col.tag == "Car")
+            if (col.tag == Reg.TAG_CAR)
             {
                 objectToDisable.SetActive(false);
             }
@@ -20,7 +20,7 @@ namespace H.Games.SlingDrift.Misc
 
         void OnTriggerExit2D(Collider2D col)
         {
-            if (enableBackOnExit && col.tag == "Car")
+            if (enableBackOnExit && col.tag == Reg.TAG_CAR)
             {
                 Reset();
             }
