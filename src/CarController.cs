@@ -412,8 +412,8 @@ namespace H.Games.SlingDrift
 			{
 				// This vector points opposite to the velocity; the plus 90 degrees below aligns
 				// the sprite.
-				Vector3 approx = (carBody.transform.position - (carBody.transform.position + (Vector3)rb.velocity));
-				float angle = Mathf.Atan2(approx.y, approx.x) * 180f / Mathf.PI;
+				Vector3 reverseVelocity = (carBody.transform.position - (carBody.transform.position + (Vector3)rb.velocity));
+				float angle = Mathf.Atan2(reverseVelocity.y, reverseVelocity.x) * Mathf.Rad2Deg;
 
 				if (currentPivot != null)
 				{
@@ -423,8 +423,7 @@ namespace H.Games.SlingDrift
 				{
 					wobbleTimer -= Time.deltaTime * postDriftWobbleSpeed;
 					float wobbleIntensity = postDriftWobbleIntensity * (wobbleTimer / postDriftWobbleTime);
-					float wobbleValue = 0;
-					wobbleValue = -(wobbleIntensity / 2) + (Mathf.Sin(wobbleTimer) * wobbleIntensity);
+					float wobbleValue = -(wobbleIntensity / 2) + (Mathf.Sin(wobbleTimer) * wobbleIntensity);
 					angle -= wobbleValue * rotationDir;
 				}
 
@@ -594,7 +593,7 @@ namespace H.Games.SlingDrift
 			else
 			{
 				Vector2 dirVector = ((Vector2)transform.position + rb.velocity) - (Vector2)transform.position;
-				Vector2 pivotVector = (Vector2)(pivot.transform.position - transform.position);
+				Vector2 pivotVector = pivot.transform.position - transform.position;
 
 				float angle = Vector2.Angle(pivotVector, dirVector);
 

@@ -29,8 +29,8 @@ namespace H.Games.SlingDrift
 					// relies on it as the step distance.
 					spriteSize = bgSprite.size.x * scale;
 					
-					float coord_x = spriteSize * (float)x - (size / 2f) * spriteSize;
-					float coord_y = spriteSize * (float)y - (size / 2f) * spriteSize;
+					float coord_x = spriteSize * x - (size / 2f) * spriteSize;
+					float coord_y = spriteSize * y - (size / 2f) * spriteSize;
 					 
 					// A tile is placed by its centre, so every size needs a half-tile shift to centre
 					// the grid. With tile width 2, size 3 gives -2, 0 and 2, and size 2 gives -1 and 1.
