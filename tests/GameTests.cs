@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The game's jobs, played through the example's scene and its typed commands.
+    /// What the game does, played through the example's scene and its typed commands.
     /// </summary>
     public class GameTests
     {
@@ -83,7 +83,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PerfectTurnsBuildACombThatDoublesPointsAndAMissClearsIt()
+        public void PerfectTurnsBuildAComboThatDoublesPointsAndAMissClearsIt()
         {
             Play play = new Play();
             play.Start();
